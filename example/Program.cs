@@ -22,8 +22,11 @@ public static class Program
         {
             Thread.Sleep(50);
             string line = "";
-            if (next.IsCompleted && (line = next.Result) == null) return;
-            if (next.IsCompleted) next = Task.Run(Console.ReadLine);
+            if (next.IsCompleted)
+            {
+                if ((line = next.Result) == null) return;
+                next = Task.Run(Console.ReadLine);
+            }
             float seconds = (float)clock.Elapsed.TotalSeconds;
             clock.Restart();
             Frame(line, seconds);

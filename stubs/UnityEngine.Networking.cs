@@ -90,11 +90,12 @@ public class NetworkManager : MonoBehaviour
 
     static void Send(TcpClient tcp, string target, bool initial, NetworkWriter data)
     {
+        var bytes = data.ToArray();
         var w = new BinaryWriter(tcp.GetStream());
         w.Write(target);
         w.Write(initial);
-        w.Write(data.ToArray().Length);
-        w.Write(data.ToArray());
+        w.Write(bytes.Length);
+        w.Write(bytes);
     }
 
     static NetworkWriter Serialize(NetworkBehaviour b, bool initial)
@@ -135,9 +136,8 @@ public class NetworkManager : MonoBehaviour
             var w = Serialize(b, false);
             foreach (var c in connections.ToArray())
                 try { Send(c.tcp, b.name, false, w); }
-                catch (IOException) { connections.Remove(c); Destroy(c.player); }
+                catch (IOException) { connections.Remove(c); c.tcp.Close(); Destroy(c.player); }
             b.syncVarDirtyBits = 0;
         }
     }
-
 }
