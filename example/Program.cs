@@ -1,5 +1,5 @@
-// The start: does the engine's part. Builds the scene in code, registers that builder for
-// Application.LoadLevel, and runs a frame every 50 ms, taking at most one input line a frame.
+// The start, in the engine's place: builds the scene for Application.LoadLevel and runs a frame
+// every 50 ms, taking at most one input line a frame.
 using System;
 using System.Globalization;
 using System.Linq;

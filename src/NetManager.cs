@@ -71,6 +71,7 @@ public class NetManager : MonoBehaviour
             if(reconnectTime <= 0)
             {
                 reconnectTime = 5.0f;
+                NetworkManager.singleton.StopClient();
                 NetworkManager.singleton.StartClient();
                 Debug.Log("Попытка переподключения");
             }

@@ -1,5 +1,5 @@
 // Stand-in for the engine's UNet networking: NetworkBehaviour state sync and a NetworkManager that
-// carries it over loopback TCP. Only the members that src/ and the start call.
+// carries it over loopback TCP. Called members only.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,7 +48,7 @@ public class NetworkBehaviour : MonoBehaviour
     public virtual void OnDeserialize(NetworkReader reader, bool initialState) { }
 }
 
-/// <summary>A message: the target object's name ("" spawns the local player), initial or not, bytes.</summary>
+// A message: target name ("" spawns the local player), initial flag, bytes.
 public class NetworkManager : MonoBehaviour
 {
     public static NetworkManager singleton;
@@ -74,9 +74,10 @@ public class NetworkManager : MonoBehaviour
         Spawn(nextNetId++, true);
     }
 
+    public void StopClient() => client?.Close();
+
     public void StartClient()
     {
-        client?.Close();
         client = new TcpClient();
         try { client.Connect(networkAddress, networkPort); } catch (SocketException) { client = null; }
     }

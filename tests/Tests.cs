@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -11,8 +13,7 @@ using Xunit;
 
 public class SceneTests : IDisposable
 {
-    // The start's scene after its first frame. Servers listen on a free port; a viewer connecting to
-    // port 0 is refused, which closes the connection that a test opened.
+    // The start's scene after its first frame, on port 0: servers take a free port, viewers are refused.
     static NetManager Load(string mode)
     {
         Program.Load(mode);
@@ -23,7 +24,7 @@ public class SceneTests : IDisposable
         return Find("Network").GetComponent<NetManager>();
     }
 
-    public void Dispose() => Load("Client");
+    public void Dispose() => NetworkManager.singleton.StopClient();
 
     static GameObject Find(string name) => GameObject.Find(name);
     static void Frame(string line = "", float seconds = 0.1f) => Program.Frame(line, seconds);
@@ -56,6 +57,13 @@ public class SceneTests : IDisposable
     public void ViewerRetriesEveryFiveSecondsUntilItsPlayerArrives()
     {
         var net = Load("Client");
+        var silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        NetworkManager.singleton.networkPort = ((IPEndPoint)silent.LocalEndpoint).Port;
+        Frame("", 5f);
+        var first = silent.AcceptTcpClient();
+        Frame("", 5f);
+        Assert.True(first.Client.Poll(1000000, SelectMode.SelectRead));
         NetworkManager.singleton.StartServer();
         var log = Output(() => { for (int i = 0; i < 12; i++) Frame("", 1f); });
         Assert.Single(Regex.Matches(log, "Попытка переподключения"));
