@@ -17,7 +17,6 @@ public class ClientController : NetworkBehaviour
             nm.myClient = this;
     }
 
-    private void UNetVersion(){}
     /// <summary>
     /// This object syncs no state, so nothing is written.
     /// </summary>

@@ -76,8 +76,6 @@ public class GameVars : NetworkBehaviour
 		}
     }
 
-    private void UNetVersion(){}
-
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
         // Initial state sends both values with no mask. OnDeserialize reads them back in the same
