@@ -20,6 +20,6 @@ public class ClientController : NetworkBehaviour
     /// <summary>
     /// This object syncs no state, so nothing is written.
     /// </summary>
-    public override bool OnSerialize(UnityEngine.Networking.NetworkWriter writer, bool forceAll){return false;}
-    public override void OnDeserialize(UnityEngine.Networking.NetworkReader reader, bool initialState){}
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll){return false;}
+    public override void OnDeserialize(NetworkReader reader, bool initialState){}
 }

@@ -24,7 +24,7 @@ public class CullingTrigger : MonoBehaviour
     /// Any collider entering shows the city on both cameras; nothing hides it again.
     /// </summary>
     void OnTriggerEnter(Collider other) {
-        MonoBehaviour.print("YOU ENTER THE TRIGGER");
+        print("YOU ENTER THE TRIGGER");
         cam1.cullingMask = unHideGorod;
         cam2.cullingMask = unHideGorod;
     }
