@@ -124,7 +124,7 @@ public class GameVars : NetworkBehaviour
             return;
         }
 
-        int dirtyBits = (int)reader.ReadPackedUInt32();
+        uint dirtyBits = reader.ReadPackedUInt32();
         if ((dirtyBits & 1) != 0)
         {
             OnDemoVarChange(reader.ReadBoolean());
