@@ -19,16 +19,16 @@ public class SpeedText : MonoBehaviour
 
 		// Euler angles come back in 0 to 360. Values above 270 are shifted negative so the -28
 		// stop reads as -28, not 332.
-		float delta = arrow.transform.localEulerAngles.z;
+		float angle = arrow.transform.localEulerAngles.z;
 
-		if ( delta>270) 
+		if ( angle>270) 
 		{
-			delta = delta - 360;
+			angle = angle - 360;
 		}
 
 		// The arrow maps linearly onto 0 to 300 Mbit/s. For example, z = 91 gives (91 + 28) / 238
 		// = 0.5, which shows 150.0.
-		float t = (delta-minZ)/(maxZ-minZ);
+		float t = (angle-minZ)/(maxZ-minZ);
 
 		GetComponent<TextMesh> ().text = (Mathf.Lerp (0,300,t)).ToString("0.0")+"\nMбит/c";
 
