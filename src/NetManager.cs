@@ -33,8 +33,8 @@ public class NetManager : MonoBehaviour
     void Awake()
     {
         // Created in Awake so it exists before any ClientController's Start looks it up.
-        GameObject clients = new GameObject("Clients");
-        clients.transform.parent = transform;
+        GameObject clientsParent = new GameObject("Clients");
+        clientsParent.transform.parent = transform;
     }
 
     void Start()
