@@ -64,6 +64,7 @@ public class SceneTests : IDisposable
         var first = silent.AcceptTcpClient();
         Frame("", 5f);
         Assert.True(first.Client.Poll(1000000, SelectMode.SelectRead));
+        silent.Stop();
         NetworkManager.singleton.StartServer();
         var log = Output(() => { for (int i = 0; i < 12; i++) Frame("", 1f); });
         Assert.Single(Regex.Matches(log, "Попытка переподключения"));
